@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using KinematicCharacterController;
+using UnityAtoms.BaseAtoms;
 
 public class PlayerMovement : MonoBehaviour, ICharacterController
 {
