@@ -10,7 +10,7 @@ public class PlayerLocomotionStatesSO : ScriptableObject
     /// <summary>
     /// Only Idle is held here; Run and Sprint instances are not referenced by this asset.
     /// </summary>
-    public PlayerIdleState Idle;
+    public PlayerIdleState Idle = new PlayerIdleState();
 
     public static PlayerLocomotionStatesSO GetLocomotionStates() {
         return StatesInstance;

@@ -74,6 +74,10 @@ public class PlayerMovement : MonoBehaviour, ICharacterController
     {
         // Assign the characterController to the motor
         Motor.CharacterController = this;
+        // The state machine starts in the States asset's Idle, at walk speed and not moving.
+        FSM = new LocomotionFSM();
+        FSM.CurrentState = PlayerLocomotionStatesSO.GetLocomotionStates().Idle;
+        FSM.CurrentState.Enter();
         // Keep the standing capsule packed as x = radius, y = height and z = center height.
         // Uncrouching in AfterCharacterUpdate restores the capsule from these values.
         CapsuleCollider motorCapsule = Motor.Capsule;
@@ -109,6 +113,7 @@ public class PlayerMovement : MonoBehaviour, ICharacterController
         // Input is turned into world directions here, before the motor's update reads them in
         // UpdateRotation and UpdateVelocity.
         SetInternalInputVariables();
+        FSM.ExecuteCurrentState(Time.deltaTime);
     }
 
     private void RightMouseButtonDown()
@@ -428,6 +433,7 @@ public class PlayerMovement : MonoBehaviour, ICharacterController
             else
             {
                 _jumpRequested = true;
+                _timeSinceJumpRequested = 0f;
             }
         }
         else
@@ -438,6 +444,7 @@ public class PlayerMovement : MonoBehaviour, ICharacterController
                 AnimationVariables.IsRollingVariable.SetValue(false);
             }
             _jumpRequested = true;
+            _timeSinceJumpRequested = 0f;
         }
     }
 
