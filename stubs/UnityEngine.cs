@@ -97,14 +97,11 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        public int value;
     }
 
     public enum QueryTriggerInteraction
     {
-        UseGlobal,
-        Ignore,
-        Collide
+        Ignore
     }
 
     public class Texture2D : Object
@@ -129,8 +126,7 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Locked
     }
 
     public static class Cursor
