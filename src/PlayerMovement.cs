@@ -108,6 +108,27 @@ public class PlayerMovement : MonoBehaviour, ICharacterController
         AnimationVariables.IsProneVariable.Changed.Register(UpdateIsProneVariable);
     }
 
+    private void OnDestroy()
+    {
+        // The input and animation assets outlive the player, so their listeners go with it.
+        Input.JumpInputStarted.Unregister(JumpInputStarted);
+        Input.JumpInputCancelled.Unregister(JumpInputCancelled);
+        Input.LeftShiftInputStarted.Unregister(LeftShiftButtonDown);
+        Input.LeftShiftInputCancelled.Unregister(LeftShiftButtonUp);
+        Input.LeftCtrlInputStarted.Unregister(LeftCtrlButtonDown);
+        Input.LeftCtrlInputCancelled.Unregister(LeftCtrlButtonUp);
+        Input.MovementInputCancelled.Unregister(MovementInputCancelled);
+        Input.MovementInputStarted.Unregister(MovementInputStarted);
+        Input.LeftMouseButtonStarted.Unregister(LeftMouseButtonDown);
+        Input.LeftMouseButtonCancelled.Unregister(LeftMouseButtonUp);
+        Input.RightMouseButtonStarted.Unregister(RightMouseButtonDown);
+        Input.RightMouseButtonCancelled.Unregister(RightMouseButtonUp);
+        Input.LeftAltInputStarted.Unregister(LeftAltButtonDown);
+        Input.LeftAltInputCancelled.Unregister(LeftAltButtonUp);
+        AnimationVariables.IsRollingVariable.Changed.Unregister(UpdateIsRollingVariable);
+        AnimationVariables.IsProneVariable.Changed.Unregister(UpdateIsProneVariable);
+    }
+
     void Update()
     {
         // Input is turned into world directions here, before the motor's update reads them in

@@ -54,6 +54,11 @@ public class MovementTests
         scene.Then("ctrl up", "wait 1");
         Assert.Equal(2f, scene.Motor.Capsule.height);
         Assert.False(scene.Anim.IsCrouchingVariable.Value);
+        // Once the player is destroyed, the input assets that outlive it no longer reach it.
+        scene.Player.SendMessage("OnDisable");
+        scene.Player.SendMessage("OnDestroy");
+        scene.Then("ctrl down");
+        Assert.False(scene.Anim.IsCrouchingVariable.Value);
     }
 
     [Fact]
