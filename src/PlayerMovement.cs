@@ -150,8 +150,7 @@ public class PlayerMovement : MonoBehaviour, ICharacterController
                 // character to the camera. Otherwise the sprint continues facing the movement
                 // direction.
                 MoveDirectionMethod = MoveDirectionMethod.TowardsCameraForward;
-                bool isCameraFacingCharacter = IsCameraFacingCharacter();
-                if (isCameraFacingCharacter)
+                if (IsCameraFacingCharacter())
                 {
                     StopSprint();
                     // Snap immediately instead of letting UpdateRotation turn the character over
@@ -253,8 +252,7 @@ public class PlayerMovement : MonoBehaviour, ICharacterController
         if (IsSprinting.Value)
         {
             StopSprint();
-            bool isCameraFacingCharacter = IsCameraFacingCharacter();
-            if (isCameraFacingCharacter)
+            if (IsCameraFacingCharacter())
             {
                 if (!isMoving)
                 {
