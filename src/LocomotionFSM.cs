@@ -11,7 +11,7 @@ public class LocomotionFSM
     //To change current state you have to call EnterState method.
     //On enter method the ones currently assigned to CurrentState will be triggered and new one assigned will take it's place.
     //It will also store the PreviousState assigned to it.
-    //After assigning new state ExecuteState method will execute ones assigned CurrentState each frame from CustomUpdate method in PlayerStateMachineController Script
+    //After assigning new state ExecuteCurrentState method will execute ones assigned CurrentState each frame from Update method in PlayerMovement Script
     public BaseLocomotionState CurrentState, PreviousState;
     public bool DebugMessages;
 
